@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class timeleftHost : MonoBehaviour
+{
+
+    public GameObject timeLeftParent;
+    public Transform player;
+}
