@@ -41,6 +41,21 @@ public abstract class Session
         Run("look " + name, "key e");
     }
 
+    protected static void OpenBriefcase()
+    {
+        Use("latch 1");
+        Use("latch 2");
+        Use("hinge");
+    }
+
+    // A stack taken as the briefcase hands one out, then put in at its intake.
+    protected static void PutStackInBriefcase()
+    {
+        Script<grabObject>().briefcaseGrab_money();
+        Run("wait 0.2");
+        Use("briefcase intake");
+    }
+
     // What was written since the last call.
     protected string Heard()
     {

@@ -152,14 +152,10 @@ public class StoryTests : Session
         var story = Script<storyHost>();
         var briefcase = Script<briefcaseHost>();
         Run("wait 28");
-        Use("latch 1");
-        Use("latch 2");
-        Use("hinge");
+        OpenBriefcase();
         for (int i = 0; i < 12; i++)
         {
-            story.grabScript.briefcaseGrab_money();
-            Run("wait 0.2");
-            Use("briefcase intake");
+            PutStackInBriefcase();
         }
         Assert.True(briefcase.briefCaseFilled);
         Use("hinge");
