@@ -252,7 +252,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.step;
-        public static float time => (float)Engine.time;
     }
 
     /// <summary>Keys by name, the left mouse button and the mouse and movement axes; the start program presses them.</summary>
@@ -337,8 +336,7 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
-        Confined
+        Locked
     }
 
     public static class Cursor

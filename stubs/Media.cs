@@ -34,18 +34,15 @@ namespace UnityEngine
         }
     }
 
+    // Particles only show, so playing and stopping them changes nothing here.
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
-
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 

@@ -150,7 +150,6 @@ namespace UnityEngine
             value?.children.Add(this);
         }
 
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         public Vector3 position

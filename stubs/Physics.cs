@@ -47,7 +47,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Transform transform;
-        public float distance;
     }
 
     public static class Physics
@@ -93,7 +92,6 @@ namespace UnityEngine
                 {
                     nearest = enter;
                     hitInfo.collider = collider;
-                    hitInfo.distance = enter;
                 }
             }
             if (hitInfo.collider == null)
