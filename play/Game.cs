@@ -80,7 +80,7 @@ public static class Game
         }
     }
 
-    public static void Wait(float seconds)
+    static void Wait(float seconds)
     {
         Frames((int)Math.Round(seconds / Engine.step));
     }

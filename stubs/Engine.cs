@@ -15,7 +15,7 @@ namespace UnityEngine
     public static class Engine
     {
         public static float step = 0.02f;
-        public static double time;
+        internal static double time;
         public static TextWriter Out = Console.Out;
         public static bool quit;
         public static string sceneName;

@@ -103,7 +103,7 @@ public class StoryTests : Session
         Assert.True(story.midnightReached);
     }
 
-    storyHost Midnight()
+    void Midnight()
     {
         EnterRoom();
         Run("wait 28");
@@ -118,7 +118,6 @@ public class StoryTests : Session
         Run("wait 3");
         Assert.True(story.endingText.activeSelf);
         Assert.True(story.endingTextShower.activeSelf);
-        return story;
     }
 
     [Fact]
