@@ -103,7 +103,7 @@ public static class Game
 
     static MouseLook Eye() => Engine.Objects.SelectMany(o => o.GetComponents()).OfType<MouseLook>().FirstOrDefault();
 
-    // Moves the mouse so that MouseLook turns the view onto the object's box, then lets a frame pass.
+    // Moves the mouse so that MouseLook turns the view onto the object's box, then lets two frames pass so every script sees the new view.
     static void Look(string name)
     {
         var target = Find(name);
