@@ -215,9 +215,9 @@ public static class Scenes
             "endingText", "endingTextShower", "pose_standing", "pose_bothhands", "pose_onehand");
         Blanks(story, true, "controlsIntro", "pose_briefcase_walking", "pose_briefcase_standing", "pose_briefcase_onehand", "wecantkeepthisupforever");
 
-        // Under the floor, the catcher puts fallen things back.
+        // Under the floor and far beyond its edges, the catcher puts fallen things back.
         var catcher = Obj("item catcher", null, 0, -5, 0).AddComponent<itemCatcher>();
-        Box(catcher.gameObject, 40, 2, 40).isTrigger = true;
+        Box(catcher.gameObject, 1000, 2, 1000).isTrigger = true;
         catcher.spawnLocation = Obj("item spawn", null, 0.3f, 0.5f, 0.5f);
 
         foreach (var gameObject in new List<GameObject>(Engine.Objects))

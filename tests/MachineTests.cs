@@ -323,13 +323,21 @@ public class MachineTests : Session
     }
 
     [Fact]
-    public void CatcherPutsFallenThingsBackAtTheSpawn()
+    public void CatcherPutsWhatFallsOffTheFloorBackAtTheSpawn()
     {
-        var log = Game.Find("log");
-        log.transform.position = new Vector3(0, -3.9f, 0);
-        log.GetComponent<Rigidbody>().velocity = new Vector3(0, -10, 0);
-        Run("wait 0.02");
-        Assert.Equal(Named("item spawn").transform.position, log.transform.position);
-        Assert.Equal(Vector3.zero, log.GetComponent<Rigidbody>().velocity);
+        var spawn = Named("item spawn").transform.position;
+        Run("wait 28");
+        Hold("red cart");
+        var cart = grab.currentObjectBeingHeld;
+        Run("hold w 4.8", "click", "wait 0.2", "click");
+        for (int i = 0; i < 200 && !spawn.Equals(cart.transform.position); i++)
+        {
+            Run("wait 0.02");
+        }
+        Assert.Equal(spawn, cart.transform.position);
+        Assert.Equal(Vector3.zero, cart.GetComponent<Rigidbody>().velocity);
+        Run("hold s 5");
+        Hold("red cart");
+        Assert.Same(cart, grab.currentObjectBeingHeld);
     }
 }
