@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using TMPro;
 using UnityEngine;
 
 /// <summary>
@@ -140,6 +141,14 @@ public static class Game
             {
                 Engine.Out.WriteLine($"  {script.GetType().Name}.{field.Name} = {field.GetValue(script) ?? "null"}");
             }
+        }
+        foreach (var text in target.GetComponents().OfType<TMP_Text>())
+        {
+            Engine.Out.WriteLine($"  TMP_Text.text = {text.text}");
+        }
+        foreach (var view in target.GetComponents().OfType<Behaviour>().Where(b => b is Camera || b is Canvas))
+        {
+            Engine.Out.WriteLine($"  {view.GetType().Name}.enabled = {view.enabled}");
         }
     }
 }
