@@ -134,7 +134,6 @@ public class shredderHost : MonoBehaviour
                 logSpawned_rb = logSpawned.GetComponent<Rigidbody>();
                 logSpawned_rb.isKinematic = false;
                 logSpawned.name = "log";
-                grabScript.destroyObject();
                 particle_crateintake.Stop();
                 particle_logintake.Stop();
                 logSpawned = null;
@@ -188,6 +187,7 @@ public class shredderHost : MonoBehaviour
                 {
                     crateScript.amountOfDustInCrate = crateScript.amountOfDustInCrate + 1;
                 }
+                crateDustAmount_shredder = crateScript.amountOfDustInCrate;
             }
 
             Destroy(logSpawned);

@@ -157,6 +157,7 @@ public class MachineTests : Session
         Assert.Null(Game.Find("log"));
         Run("wait 3.5");
         Assert.Equal(3, Script<crateHost>("crate in shredder intake").amountOfDustInCrate);
+        Assert.Equal(3, shredder.crateDustAmount_shredder);
         Assert.Equal(1, Count("log"));
         Assert.Equal(0, Count("log in shredder"));
         Assert.False(shredder.logInserted);
@@ -173,8 +174,10 @@ public class MachineTests : Session
         Use("shredder switch");
         Hold("log");
         Use("log intake");
-        Run("wait 1");
+        Hold("crate");
+        var crate = grab.currentObjectBeingHeld;
         Use("shredder switch");
+        Assert.Same(crate, grab.currentObjectBeingHeld);
         Assert.False(shredder.logInserted);
         Assert.Equal(1, Count("log"));
         Run("wait 4");
