@@ -241,7 +241,7 @@ public class briefcaseHost : MonoBehaviour
                 canInsert = false;
             }
 
-            if (Input.GetKeyDown("e") && canInsert == true && grabScript.currentObjectBeingHeld != null && grabScript.currentObjectBeingHeld.name == "stack money")
+            if (Input.GetKeyDown("e") && canInsert == true && grabScript.currentObjectBeingHeld != null && grabScript.currentObjectBeingHeld.name == "stack money" && amountInCase_money < 12)
             {
                 speaker_player.PlayOneShot(sound_insertstack);
                 spawn_money();

@@ -278,7 +278,7 @@ public class cutterHost : MonoBehaviour
                     spawnstacks_paper();
 
                     blankInDrawer = false;
-                    shitInDrawer = false;
+                    shitInDrawer = true;
                     amountOfPaperInDrawer = 8;
                 }
 

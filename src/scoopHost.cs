@@ -51,7 +51,7 @@ public class scoopHost : MonoBehaviour
                         scoop_sawdust.SetActive(true);
                         speaker_standalone.PlayOneShot(sound_scoopgrab);
                     }
-                    else if (crateScript.amountOfDustInCrate < 6 && sawdustInScoop == true && playerIsHoldingThisScoop == true && crateScript.crateInserted == false)
+                    else if (crateScript.amountOfDustInCrate < 5 && sawdustInScoop == true && playerIsHoldingThisScoop == true && crateScript.crateInserted == false)
                     {
                         sawdustInScoop = false;
                         crateScript.amountOfDustInCrate += 1;
