@@ -46,6 +46,7 @@ public class flashlight : MonoBehaviour
     {
         flashlightEnabled = false;
         flashlightObject.SetActive(false);
+        StopAllCoroutines();
         // Also locks out F until playerCanUseFlashlight is set true again.
         playerCanUseFlashlight = false;
     }

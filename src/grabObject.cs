@@ -216,6 +216,7 @@ public class grabObject : MonoBehaviour
 
     public void destroyObject()
     {
+        StopAllCoroutines();
         Destroy(currentObjectBeingHeld);
         currentObjectBeingHeld = null;
         currentObjectBeingHeld_rb = null;

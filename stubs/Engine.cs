@@ -73,9 +73,8 @@ namespace UnityEngine
             }
             foreach (var (owner, routine, wakeAt) in routines.ToArray())
             {
-                if (time + 1e-6 >= wakeAt)
+                if (time + 1e-6 >= wakeAt && routines.Remove((owner, routine, wakeAt)))
                 {
-                    routines.Remove((owner, routine, wakeAt));
                     Advance(owner, routine);
                 }
             }
@@ -160,6 +159,12 @@ namespace UnityEngine
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Advance(owner, routine);
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            routines.RemoveAll(r => r.owner == owner);
+            newRoutines.RemoveAll(r => r.Item1 == owner);
         }
 
         static void Advance(MonoBehaviour owner, IEnumerator routine)
