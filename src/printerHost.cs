@@ -275,7 +275,7 @@ public class printerHost : MonoBehaviour
         speaker_printing.Play();
         yield return new WaitForSeconds(5);
         speaker_printing.Stop();
-        moneyStackSpawned = Instantiate(moneyStackOriginal) as GameObject;
+        moneyStackSpawned = Instantiate(moneyStackOriginal);
         moneyStackSpawned.name = "money stack in printer";
         // The copy takes both position and rotation from the spawn marker.
         moneyStackSpawned.transform.position = moneyStackOriginal_spawnlocation.transform.position;
